@@ -9,5 +9,6 @@ namespace Updater.Library
         public const string ConfigJsonInstallationPath = "InstallationPath";
         public const string ConfigJsonProductName = "ProductName";
         public const string ConfigJsonUpdaterName = "UpdaterName";
+        public const string UninstallRegistryKey = @"Software\Microsoft\Windows\CurrentVersion\Uninstall";
     }
 }
