@@ -29,7 +29,7 @@ namespace Updater.Tests
 
             _listener.Prefixes.Add("http://localhost:8081/");
             _listener.Start();
-            Task.Run(Serve);
+            Task.Run(Listen);
         }
 
         [Fact]
@@ -86,7 +86,7 @@ namespace Updater.Tests
             _served[$"PeltaRen_v{version}.zip"] = zip;
         }
 
-        private async Task Serve()
+        private async Task Listen()
         {
             while (true)
             {

@@ -8,7 +8,7 @@ namespace Updater.Tests
 
     public class ClickOnceUninstallerTests : IDisposable
     {
-        private readonly string _entry = @"Software\Microsoft\Windows\CurrentVersion\Uninstall\" + Guid.NewGuid();
+        private readonly string _entry = $@"{ConstStrings.UninstallRegistryKey}\{Guid.NewGuid()}";
         private readonly string _trace = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
         public ClickOnceUninstallerTests()
