@@ -60,17 +60,16 @@ namespace Updater.Tests
         }
 
         [Theory]
-        [InlineData("Updater.Tests.ConfigWithoutUpdaterName.json", "{ \"version\": \"3.0\" }", true)]
-        [InlineData("Updater.Tests.Config.json", null, true)]
-        [InlineData("Updater.Tests.Config.json", "{ \"version\": \"3.0\" }", false)]
-        public async Task FailedStepEndsUpdate(string settings, string manifest, bool validZip)
+        [InlineData("Updater.Tests.ConfigWithoutUpdaterName.json", true, true)]
+        [InlineData("Updater.Tests.Config.json", false, true)]
+        [InlineData("Updater.Tests.Config.json", true, false)]
+        public async Task FailedStepEndsUpdate(string settings, bool manifestServed, bool validZip)
         {
-            if (manifest != null)
+            Serve("3.0", validZip ? Zip("") : Encoding.UTF8.GetBytes("not a zip"));
+            if (!manifestServed)
             {
-                _served["manifest.json"] = Encoding.UTF8.GetBytes(manifest);
+                _served.Remove("manifest.json");
             }
-
-            _served["PeltaRen_v3.0.zip"] = validZip ? Zip("") : Encoding.UTF8.GetBytes("not a zip");
 
             Assert.False(await AutoUpdaterMain.Update(GetType(), settings));
         }

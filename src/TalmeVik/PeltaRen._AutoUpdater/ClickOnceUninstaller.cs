@@ -19,12 +19,10 @@ namespace Updater.Library
                         }
 
                         string uninstallString = subKey.GetValue("UninstallString") as string ?? "";
-                        int separator = uninstallString.IndexOf(' ');
-                        string program = separator < 0 ? uninstallString : uninstallString.Substring(0, separator);
-                        string arguments = separator < 0 ? "" : uninstallString.Substring(separator + 1);
+                        string[] command = uninstallString.Split(new[] { ' ' }, 2);
 
                         Logger.Log($"Uninstalling ClickOnce installation of {productName}: {uninstallString}");
-                        return ProcessUtils.ProcessRequest(new ProcessStartInfo(program, arguments), "");
+                        return ProcessUtils.ProcessRequest(new ProcessStartInfo(command[0], command.Length > 1 ? command[1] : ""), "");
                     }
                 }
             }
