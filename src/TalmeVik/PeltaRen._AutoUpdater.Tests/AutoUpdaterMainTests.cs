@@ -35,7 +35,7 @@ namespace Updater.Tests
         [Fact]
         public async Task NewVersionIsDownloadedUnzippedPreparedAndLaunched()
         {
-            Serve("2.0", Zip("Set-Content -Path (Join-Path $PSScriptRoot 'prerequisites.log') -Value 'ran'"));
+            Serve("2.0", Zip("Set-Content -Path (Join-Path $PSScriptRoot 'prerequisites.log') -Value \"ran $args\""));
 
             Assert.True(await AutoUpdaterMain.Update(GetType(), "Updater.Tests.Config.json"));
 
@@ -99,7 +99,7 @@ namespace Updater.Tests
                     return;
                 }
 
-                string name = Path.GetFileName(context.Request.Url.AbsolutePath);
+                string name = context.Request.Url.AbsolutePath.Substring(1);
                 _requested.Add(name);
                 if (_served.TryGetValue(name, out byte[] content))
                 {

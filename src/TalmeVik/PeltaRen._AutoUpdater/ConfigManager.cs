@@ -30,7 +30,7 @@ namespace Updater.Library
                 return null;
             }
 
-            return $"{Config.DownloadBaseUrl}/{Config.ProductName}_v{version}.zip";
+            return $"{Config.DownloadBaseUrl}{Config.ProductName}_v{version}.zip";
         }
         public static string GetDestinationFolder(string version)
         {

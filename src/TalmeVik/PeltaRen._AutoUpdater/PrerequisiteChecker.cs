@@ -19,7 +19,7 @@ namespace Updater.Library
                 return false;
             }
 
-            return ProcessUtils.ProcessRequest(new ProcessStartInfo("powershell.exe", " -ExecutionPolicy Bypass -File \"" + prerequisitesPath + "\" -Verb runAs"), "");
+            return ProcessUtils.ProcessRequest(new ProcessStartInfo("powershell.exe", " -ExecutionPolicy Bypass -File \"" + prerequisitesPath + "\"") { Verb = "runas" }, "", useShellExecute: true);
         }
     }
 }
