@@ -48,8 +48,8 @@ namespace Updater.Library
         }
         public static async Task<string> DownloadZip(string version)
         {
-            int currentPercentage;
-            int currentLineCursor;
+            int cursorTop;
+            int cursorLeft;
 
             string versionUrl = ConfigManager.GetVersionUrl(version);
             if (versionUrl == null)
@@ -62,10 +62,10 @@ namespace Updater.Library
             {
                 client.ProgressChanged += (totalFileSize, totalBytesDownloaded, progressPercentage) =>
                 {
-                    currentLineCursor = Console.CursorLeft;
-                    currentPercentage = Console.CursorTop;
+                    cursorLeft = Console.CursorLeft;
+                    cursorTop = Console.CursorTop;
                     Logger.Log(string.Format("{0}% ({1}/{2})", progressPercentage, totalBytesDownloaded, totalFileSize));
-                    Console.SetCursorPosition(currentLineCursor, currentPercentage);
+                    Console.SetCursorPosition(cursorLeft, cursorTop);
                 };
 
                 // execute download
