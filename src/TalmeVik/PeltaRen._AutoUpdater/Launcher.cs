@@ -17,14 +17,14 @@ namespace Updater.Library
                 return false;
             }
 
-            var updaterPath = Path.Combine(destinationFolder, $"{ConfigManager.Config.ProductName}{ConstStrings.ExeExtension}");
-            if (!File.Exists(updaterPath))
+            var executablePath = Path.Combine(destinationFolder, $"{ConfigManager.Config.ProductName}{ConstStrings.ExeExtension}");
+            if (!File.Exists(executablePath))
             {
-                Logger.Log($"Execute process failed, file {updaterPath} does not exist");                
+                Logger.Log($"Execute process failed, file {executablePath} does not exist");                
                 return false;
             }
 
-            Process.Start(updaterPath);
+            Process.Start(executablePath);
             return true;
         }
         internal static bool VersionAlreadyExist(string destinationFolder)
@@ -34,10 +34,10 @@ namespace Updater.Library
                 return false;
             }
 
-            var updaterPath = Path.Combine(destinationFolder, $"{ConfigManager.Config.ProductName}{ConstStrings.ExeExtension}");
-            if (!File.Exists(updaterPath))
+            var executablePath = Path.Combine(destinationFolder, $"{ConfigManager.Config.ProductName}{ConstStrings.ExeExtension}");
+            if (!File.Exists(executablePath))
             {
-                Logger.Log($"file {updaterPath} does not exist");
+                Logger.Log($"file {executablePath} does not exist");
                 return false;
             }
 
