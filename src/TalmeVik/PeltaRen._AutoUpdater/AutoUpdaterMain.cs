@@ -5,10 +5,10 @@ namespace Updater.Library
 
     internal class AutoUpdaterMain
     {
-        public static async Task<bool> Update(Type type, string resourceNamespace)
+        public static async Task<bool> Update(Type type, string resourceName)
         {
             // Load configuration file
-            if (!(await ConfigManager.LoadConfiguration(type.Assembly, resourceNamespace)))
+            if (!(await ConfigManager.LoadConfiguration(type.Assembly, resourceName)))
             {
                 return false;
             }

@@ -42,14 +42,14 @@ namespace Updater.Library
 
             return Path.Combine(Path.Combine(!string.IsNullOrEmpty(Config.InstallationPath) ? Config.InstallationPath : Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Config.ProductName), $"{Config.ProductName}_v{version}");
         }
-        public static async Task<bool> LoadConfiguration(Assembly assembly, string resourceNamespace)
+        public static async Task<bool> LoadConfiguration(Assembly assembly, string resourceName)
         {
             Logger.Log("Loading configuration...");
             // load configuration
             try
             {
                 string jsonContent;
-                using (var stream = assembly.GetManifestResourceStream(resourceNamespace))
+                using (var stream = assembly.GetManifestResourceStream(resourceName))
                 using (var reader = new StreamReader(stream))
                 {
                     jsonContent = await reader.ReadToEndAsync();
