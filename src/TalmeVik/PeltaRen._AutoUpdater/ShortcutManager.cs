@@ -15,7 +15,7 @@ namespace Updater.Library
             WshShell wshShell = new WshShell(); //Create a new WshShell Interface
             IWshShortcut shortcut = (IWshShortcut)wshShell.CreateShortcut(shortcutFilePath); //Link the interface to our shortcut
 
-            shortcut.Description = $"TalmeVik Installer"; // Set the description of our shortcut
+            shortcut.Description = "TalmeVik Installer"; // Set the description of our shortcut
             shortcut.WorkingDirectory = destinationFolder;
             shortcut.TargetPath = updaterPath; // Point the TargetPath to the updater executable
             shortcut.IconLocation = iconPath;
